@@ -1055,7 +1055,7 @@ namespace ElreDor
 				for(int i=0;i<this.imageList_CODEDOM.Images.Count;i++)
 				{
 					Bitmap b = (Bitmap)Common.MyRes.GetObject(Convert.ToString(i)+".JPG");
-					b.Save(dirimg+"\\"+Convert.ToString(i)+".JPG");
+					b.Save(Path.Combine(dirimg,Convert.ToString(i)+".JPG"));
 				}
 				this.SaveNodesToHtmlFile(sw, -1, this.treeView_CodeDOM.Nodes,true,dirimg);
 				sw.Write("</ul>\r\n");
@@ -1998,8 +1998,8 @@ namespace ElreDor
 			return ElementScope.None;
 		}
 		/// <summary>
-		/// FamilyOrAssembly maps to Internal and FamilyAndAssembly to InternalProtected. Every
-		/// other access value, including none, counts as Private.
+		/// FamilyOrAssembly (protected internal) maps to InternalProtected and FamilyAndAssembly
+		/// to Internal. Every other access value, including none, counts as Private.
 		/// </summary>
 		private ElementAccess GetElementAccess(MemberAttributes ma)
 		{
@@ -2008,8 +2008,8 @@ namespace ElreDor
 				case (int)MemberAttributes.Family: return ElementAccess.Protected;
 				case (int)MemberAttributes.Public: return ElementAccess.Public;
 				case (int)MemberAttributes.Assembly: return ElementAccess.Internal;
-				case (int)MemberAttributes.FamilyOrAssembly: return ElementAccess.Internal;
-				case (int)MemberAttributes.FamilyAndAssembly: return ElementAccess.InternalProtected;
+				case (int)MemberAttributes.FamilyOrAssembly: return ElementAccess.InternalProtected;
+				case (int)MemberAttributes.FamilyAndAssembly: return ElementAccess.Internal;
 			}
 			return ElementAccess.Private;
 		}
