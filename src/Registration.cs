@@ -1,6 +1,5 @@
 using System;
 using Borland.Studio.ToolsAPI;
-using Borland.Studio.ToolsAPI.Symbols;
 using System.Windows.Forms;
 
 namespace ElreDor
