@@ -34,6 +34,10 @@ namespace ElreDor.Tests
 			HostForm host = TestHost.Host;
 			WinForm_DesignerNavigator nav = Open("SampleForm.cs");
 			TreeView tree = TestHost.Get<TreeView>(nav, "treeView_Designer");
+			tree.SelectedNode = TestHost.Node(tree, "timer1");
+			Assert.Equal("timer1", ((IComponent)OTAUtils.SelectionService.PrimarySelection).Site.Name);
+			Assert.EndsWith("Designer: timer1", host.StatusText);
+			Assert.Equal("timer1 (System.Windows.Forms.Timer)", TestHost.Get<StatusBarPanel>(nav, "statusBarPanel_Component").Text);
 			tree.SelectedNode = TestHost.Node(tree, "panel1", "button1");
 			Assert.Equal("button1", ((IComponent)OTAUtils.SelectionService.PrimarySelection).Site.Name);
 			Assert.EndsWith("Designer: button1", host.StatusText);

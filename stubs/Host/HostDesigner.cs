@@ -1,5 +1,6 @@
 // Stand-in for the IDE's form designer, which cannot be had here: System.Design's DesignSurface
-// holding the components that the file's first Form class declares.
+// holding the components that the file's first Form class declares, with a plain selection service
+// of its own that takes any component (Mono's selection UI casts each selected one to Control).
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -23,7 +24,7 @@ namespace ElreDor.Host
 			ClassDeclarationSyntax form = CSharpSyntaxTree.ParseText(text).GetRoot().DescendantNodes().OfType<ClassDeclarationSyntax>()
 				.FirstOrDefault(c => c.BaseList != null && c.BaseList.Types.Any(t => LastName(t.Type.ToString()) == "Form"));
 			if (form == null) return null;
-			DesignSurface surface = new DesignSurface();
+			DesignSurface surface = new HostDesignSurface();
 			surface.BeginLoad(typeof(Form));
 			IDesignerHost host = (IDesignerHost)surface.GetService(typeof(IDesignerHost));
 			host.RootComponent.Site.Name = form.Identifier.Text;
@@ -71,6 +72,38 @@ namespace ElreDor.Host
 			if (access != null && access.Expression is ThisExpressionSyntax) return access.Name.Identifier.Text;
 			IdentifierNameSyntax identifier = expression as IdentifierNameSyntax;
 			return identifier == null ? null : identifier.Identifier.Text;
+		}
+	}
+
+	/// <summary>A design surface whose selection service is a HostSelectionService once it is loaded.</summary>
+	public class HostDesignSurface : DesignSurface
+	{
+		protected override void OnLoaded(LoadedEventArgs e)
+		{
+			ServiceContainer.RemoveService(typeof(ISelectionService));
+			ServiceContainer.AddService(typeof(ISelectionService), new HostSelectionService());
+			base.OnLoaded(e);
+		}
+	}
+
+	/// <summary>Holds the selected components in order, the first being the primary one.</summary>
+	public class HostSelectionService : ISelectionService
+	{
+		private ArrayList selected = new ArrayList();
+
+		public event EventHandler SelectionChanged;
+		public event EventHandler SelectionChanging { add { } remove { } }
+
+		public object PrimarySelection { get { return selected.Count == 0 ? null : selected[0]; } }
+		public int SelectionCount { get { return selected.Count; } }
+		public bool GetComponentSelected(object component) { return selected.Contains(component); }
+		public ICollection GetSelectedComponents() { return selected.ToArray(); }
+		public void SetSelectedComponents(ICollection components) { SetSelectedComponents(components, SelectionTypes.Replace); }
+
+		public void SetSelectedComponents(ICollection components, SelectionTypes selectionType)
+		{
+			selected = new ArrayList(components);
+			if (SelectionChanged != null) SelectionChanged(this, EventArgs.Empty);
 		}
 	}
 }
