@@ -271,17 +271,15 @@ namespace ElreDor
 
 		/// <summary>
 		/// Goes to the line and column in the source editor, if given a 
-		/// source editor
+		/// source editor that has an edit view
 		/// </summary>
 		static public void GoToPosition(
 			IOTASourceEditor sourceEditor, int Line, short Col)
 		{
-			if(sourceEditor != null)
+			if(sourceEditor != null && sourceEditor.EditViewCount>0)
 			{
-				// The cursor is moved in the top view of the current source editor, not in a view
-				// of the editor passed in. The argument only decides whether anything happens at
-				// all.
-				IOTAEditView editView = CurrentEditView;
+				// The cursor is moved in the top view of the editor passed in.
+				IOTAEditView editView = sourceEditor.GetEditView(0);
 				OTAEditPos pos = new OTAEditPos();
 				pos.Col = Col;
 				pos.Line = Line;

@@ -35,6 +35,9 @@ namespace ElreDor
 			switch(optKind)
 			{
 				case OptionsKind.Source :
+					this.Text = "ElreDor Source Navigator Options";
+					label_OpacityValue.Text = "Opacity value (%) of Source Navigator";
+					checkBox_ShowInTaskBar.Text = "Show Source Navigator in Task Bar";
 					checkBox_ShowInTaskBar.Checked = Common.MyOps.SourceNavigator_ShowInTaskBar;
 					checkBox_ExpandTrees.Checked = Common.MyOps.SourceNavigator_ExpandTrees;
 					// The stored opacity is a fraction; it is scaled to percent and truncated, so

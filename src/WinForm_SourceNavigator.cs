@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Resources;
 using System.IO;
 using System.Text;
+using System.Net;
 
 namespace ElreDor
 {
@@ -562,7 +563,7 @@ namespace ElreDor
 			// 
 			this.toolBarButton_REFRESH.ImageIndex = 0;
 			this.toolBarButton_REFRESH.Tag = "0";
-			this.toolBarButton_REFRESH.ToolTipText = "Refresh Designer Navigator (Ctrl+R)";
+			this.toolBarButton_REFRESH.ToolTipText = "Refresh Source Navigator (Ctrl+R)";
 			// 
 			// toolBarButton_SEPARATOR1
 			// 
@@ -1001,7 +1002,7 @@ namespace ElreDor
 			{
 				sw.Write("<li>\r\n");
 				sw.WriteLine("<img border=\"0\" src=\""+img_dir+"\\"+Convert.ToString(nodes[i].ImageIndex)+".JPG\" width=\"16\" height=\"16\">");
-				if(root)sw.WriteLine("Source tree"); else sw.WriteLine(nodes[i].Text);
+				if(root)sw.WriteLine("Source tree"); else sw.WriteLine(WebUtility.HtmlEncode(nodes[i].Text));
 				if(nodes[i].Nodes.Count>0)
 				{
 					sw.Write("<ul>\r\n");
@@ -1027,7 +1028,7 @@ namespace ElreDor
 		/// <summary>
 		/// Saves the tree as HTML plus a folder of icon images beside it. The working directory is
 		/// switched to the target folder so the relative image folder is created there. It is
-		/// restored at the end, but only when no exception occurs on the way.
+		/// restored, and the file closed, even when an exception occurs on the way.
 		/// </summary>
 		private void SaveTreeToHtmlFile()
 		{
@@ -1038,33 +1039,40 @@ namespace ElreDor
 				FileInfo fi = new FileInfo(this.saveFileDialog_HTML.FileName);
 				string dir = fi.DirectoryName;
 				Directory.SetCurrentDirectory(dir);
-				StreamWriter sw = new StreamWriter(this.saveFileDialog_HTML.FileName,false,Encoding.ASCII);
-				sw.Write("<html>\r\n");
-				sw.Write("<head>\r\n");
-				sw.Write("<meta http-equiv=\"Content-Type\" content=\"text/html\">\r\n");
-				sw.Write("<title>"+RefreshFileName+"</title>\r\n");
-				sw.Write("</head>\r\n");
-				sw.Write("<body>\r\n");
-				sw.Write("<ul>\r\n");
-				// The image folder is named after the HTML file plus ".JPG", and the image links
-				// are relative to it.
-				string dirimg = fi.Name+".JPG";
-				if(!Directory.Exists(dirimg))Directory.CreateDirectory(dirimg);
-				// One image per entry in imageList_CODEDOM is read from resources named "0.JPG",
-				// "1.JPG" and so on, so the resource names must cover every image index.
-				for(int i=0;i<this.imageList_CODEDOM.Images.Count;i++)
+				StreamWriter sw = null;
+				try
 				{
-					Bitmap b = (Bitmap)Common.MyRes.GetObject(Convert.ToString(i)+".JPG");
-					b.Save(Path.Combine(dirimg,Convert.ToString(i)+".JPG"));
+					sw = new StreamWriter(this.saveFileDialog_HTML.FileName,false,Encoding.ASCII);
+					sw.Write("<html>\r\n");
+					sw.Write("<head>\r\n");
+					sw.Write("<meta http-equiv=\"Content-Type\" content=\"text/html\">\r\n");
+					sw.Write("<title>"+WebUtility.HtmlEncode(RefreshFileName)+"</title>\r\n");
+					sw.Write("</head>\r\n");
+					sw.Write("<body>\r\n");
+					sw.Write("<ul>\r\n");
+					// The image folder is named after the HTML file plus ".JPG", and the image links
+					// are relative to it.
+					string dirimg = fi.Name+".JPG";
+					if(!Directory.Exists(dirimg))Directory.CreateDirectory(dirimg);
+					// One image per entry in imageList_CODEDOM is read from resources named "0.JPG",
+					// "1.JPG" and so on, so the resource names must cover every image index.
+					for(int i=0;i<this.imageList_CODEDOM.Images.Count;i++)
+					{
+						Bitmap b = (Bitmap)Common.MyRes.GetObject(Convert.ToString(i)+".JPG");
+						b.Save(Path.Combine(dirimg,Convert.ToString(i)+".JPG"));
+					}
+					this.SaveNodesToHtmlFile(sw, -1, this.treeView_CodeDOM.Nodes,true,dirimg);
+					sw.Write("</ul>\r\n");
+					sw.Write("</body>");
+					sw.Write("</html>");
+					sw.Flush();
 				}
-				this.SaveNodesToHtmlFile(sw, -1, this.treeView_CodeDOM.Nodes,true,dirimg);
-				sw.Write("</ul>\r\n");
-				sw.Write("</body>");
-				sw.Write("</html>");
-				sw.Flush();
-				sw.Close();
+				finally
+				{
+					if(sw!=null) sw.Close();
+					Directory.SetCurrentDirectory(s);
+				}
 			}
-			Directory.SetCurrentDirectory(s);
 		}
 
 		#region Toolbar handler
