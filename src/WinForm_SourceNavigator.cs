@@ -837,9 +837,9 @@ namespace ElreDor
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "ElreDor Source Navigator";
 			this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.WinForm_SourceNavigator_KeyDown);
-			this.Load += new System.EventHandler(this.WinForm_DesignerNavigator_Load);
-			this.Activated += new System.EventHandler(this.WinForm_DesignerNavigator_Activated);
-			this.Deactivate += new System.EventHandler(this.WinForm_DesignerNavigator_Deactivate);
+			this.Load += new System.EventHandler(this.WinForm_SourceNavigator_Load);
+			this.Activated += new System.EventHandler(this.WinForm_SourceNavigator_Activated);
+			this.Deactivate += new System.EventHandler(this.WinForm_SourceNavigator_Deactivate);
 			this.panel_TreeViews.ResumeLayout(false);
 			this.panel1.ResumeLayout(false);
 			this.panel3.ResumeLayout(false);
@@ -854,12 +854,12 @@ namespace ElreDor
 		/// The tree is rebuilt every time the window is activated, so it follows edits and file
 		/// switches in the editor.
 		/// </summary>
-		private void WinForm_DesignerNavigator_Activated(object sender, System.EventArgs e)
+		private void WinForm_SourceNavigator_Activated(object sender, System.EventArgs e)
 		{
 			this.MyTreeRefresh();
 		}
 
-		private void WinForm_DesignerNavigator_Deactivate(object sender, System.EventArgs e)
+		private void WinForm_SourceNavigator_Deactivate(object sender, System.EventArgs e)
 		{
 		}
 
@@ -867,7 +867,7 @@ namespace ElreDor
 		/// The sort and view flags are static, so they outlive a closed window. They are reset here
 		/// to match the buttons' initial pushed states, where only alphabetical sorting is pushed.
 		/// </summary>
-		private void WinForm_DesignerNavigator_Load(object sender, System.EventArgs e)
+		private void WinForm_SourceNavigator_Load(object sender, System.EventArgs e)
 		{
 			this.ShowInTaskbar = Common.MyOps.SourceNavigator_ShowInTaskBar;
 			WinForm_SourceNavigator.ViewLinesFromText = false;
