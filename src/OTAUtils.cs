@@ -347,8 +347,8 @@ namespace ElreDor
 				// the current .NET module.
 				ISelectionService selectionService
 					= (ISelectionService) 
-					((IServiceProvider)(CurrentDotNetModule.DesignerHost.
-					RootComponent.Site)).GetService(
+					CurrentDotNetModule.DesignerHost.
+					RootComponent.Site.GetService(
 					typeof(ISelectionService));
 				CheckNull(selectionService, "SelectionService");
 				return selectionService;
@@ -359,11 +359,11 @@ namespace ElreDor
 		{
 			get
 			{
-				IToolboxService tooclBoxService
+				IToolboxService toolboxService
 					= (IToolboxService) BorlandIDE.GetService(
 					typeof(IToolboxService));
-				CheckNull(tooclBoxService, "ToolboxService");
-				return tooclBoxService;
+				CheckNull(toolboxService, "ToolboxService");
+				return toolboxService;
 			}
 		} // ToolboxService
 
