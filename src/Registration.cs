@@ -61,7 +61,7 @@ namespace ElreDor
 				artCSBbig.MakeTransparent( System.Drawing.Color.White );
 
 				IOTAAboutBoxService aboutBoxService = OTAUtils.AboutBoxService;
-				int pluginIDX = aboutBoxService.AddPluginInfo
+				aboutBoxService.AddPluginInfo
 					( "ElreDor 2.01", 
 					  " ElreDor Version 2.01 (2004.Feb.23) - \r\n add-in for Borland C#Builder\r\n from John Sample (Springfield)\r\n :)", 
 					  artCSBbig.GetHbitmap() , false, "", "");

@@ -265,7 +265,7 @@ namespace ElreDor
 				{
 					Common.MyOps.DesignerNavigator_ExpandTrees = FormOptions.checkBox_ExpandTrees.Checked;
 					Common.MyOps.DesignerNavigator_ShowInTaskBar = FormOptions.checkBox_ShowInTaskBar.Checked;
-					Common.MyOps.DesignerNavigator_OpacityValue = (double)(FormOptions.numericUpDown_OpacityValue.Value)/(double)100;
+					Common.MyOps.DesignerNavigator_OpacityValue = (double)FormOptions.numericUpDown_OpacityValue.Value/100;
 					SkinRefresh();
 				}
 				FormOptions.Dispose();

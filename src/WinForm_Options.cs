@@ -43,12 +43,12 @@ namespace ElreDor
 					// The stored opacity is a fraction; it is scaled to percent and truncated, so
 					// 0.755 becomes 75. The spin box accepts 30 to 100, so a stored value below
 					// 0.30 or above 1.0 throws when assigned.
-					numericUpDown_OpacityValue.Value = decimal.Truncate((decimal)(double)Common.MyOps.SourceNavigator_OpacityValue*100);
+					numericUpDown_OpacityValue.Value = decimal.Truncate((decimal)Common.MyOps.SourceNavigator_OpacityValue*100);
 				break;
 				case OptionsKind.Designer :
 					checkBox_ShowInTaskBar.Checked = Common.MyOps.DesignerNavigator_ShowInTaskBar;
 					checkBox_ExpandTrees.Checked = Common.MyOps.DesignerNavigator_ExpandTrees;
-					numericUpDown_OpacityValue.Value = decimal.Truncate((decimal)(double)Common.MyOps.DesignerNavigator_OpacityValue*100);
+					numericUpDown_OpacityValue.Value = decimal.Truncate((decimal)Common.MyOps.DesignerNavigator_OpacityValue*100);
 				break;
 			}
 		}	

@@ -909,7 +909,7 @@ namespace ElreDor
 						// quotation text taken during processing comes from the current editor
 						// text.
 						this.InitEditorLines();
-						this.CodeObjectProcessing(this.rootCodeElement.Elements, co as CodeObject);
+						this.CodeObjectProcessing(this.rootCodeElement.Elements, co);
 						// Sorting happens on the element tree before nodes are generated, because
 						// node order simply follows Elements order.
 						this.rootCodeElement.Sort();
@@ -1082,7 +1082,6 @@ namespace ElreDor
 		/// </summary>
 		private void toolBar_Source_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
 		{
-			bool T = true;
 			if(e.Button==toolBarButton_REFRESH)
 			{
 				SkinRefresh();
@@ -1092,42 +1091,42 @@ namespace ElreDor
 			{
 				bool Pushed = toolBarButton_STAYONTOP.Pushed;
 				if(Pushed==false) this.TopMost = false;
-				else if(Pushed==T) this.TopMost = true;
+				else if(Pushed) this.TopMost = true;
 				SkinRefresh();
 			}
 			else if(e.Button==toolBarButton_VIEW_EXTRACTION)
 			{
 				bool Pushed = toolBarButton_VIEW_EXTRACTION.Pushed;
 				if(Pushed==false) WinForm_SourceNavigator.ViewLinesFromText = false;
-				else if(Pushed==T) WinForm_SourceNavigator.ViewLinesFromText = true;
+				else if(Pushed) WinForm_SourceNavigator.ViewLinesFromText = true;
 				MyTreeRefresh();
 			}
 			else if(e.Button==toolBarButton_VIEW_NUM)
 			{
 				bool Pushed = toolBarButton_VIEW_NUM.Pushed;
 				if(Pushed==false) WinForm_SourceNavigator.ViewLineNums = false;
-				else if(Pushed==T) WinForm_SourceNavigator.ViewLineNums = true;
+				else if(Pushed) WinForm_SourceNavigator.ViewLineNums = true;
 				MyTreeRefresh();
 			}
 			else if(e.Button==toolBarButton_SORT_ALPHA)
 			{
 				bool Pushed = toolBarButton_SORT_ALPHA.Pushed;
 				if(Pushed==false) WinForm_SourceNavigator.SortAlpha = false;
-				else if(Pushed==T) WinForm_SourceNavigator.SortAlpha = true;
+				else if(Pushed) WinForm_SourceNavigator.SortAlpha = true;
 				MyTreeRefresh();
 			}
 			else if(e.Button==toolBarButton_SORT_ACCESS)
 			{
 				bool Pushed = toolBarButton_SORT_ACCESS.Pushed;
 				if(Pushed==false) WinForm_SourceNavigator.SortAccess = false;
-				else if(Pushed==T) WinForm_SourceNavigator.SortAccess = true;
+				else if(Pushed) WinForm_SourceNavigator.SortAccess = true;
 				MyTreeRefresh();
 			}
 			else if(e.Button==toolBarButton_SORT_KIND)
 			{
 				bool Pushed = toolBarButton_SORT_KIND.Pushed;
 				if(Pushed==false) WinForm_SourceNavigator.SortKind = false;
-				else if(Pushed==T) WinForm_SourceNavigator.SortKind = true;
+				else if(Pushed) WinForm_SourceNavigator.SortKind = true;
 				MyTreeRefresh();
 			}
 			else if(e.Button==toolBarButton_UNELIDE_ALL)
@@ -1146,7 +1145,7 @@ namespace ElreDor
 			{
 				bool Pushed = toolBarButton_OPACITY.Pushed;
 				if(Pushed==false) this.Opacity = 1; 
-				else if(Pushed==T) this.Opacity = Common.MyOps.SourceNavigator_OpacityValue;
+				else if(Pushed) this.Opacity = Common.MyOps.SourceNavigator_OpacityValue;
 				SkinRefresh();
 			}
 			else if(e.Button==toolBarButton_OPTIONS)
@@ -1160,7 +1159,7 @@ namespace ElreDor
 					Common.MyOps.SourceNavigator_ShowInTaskBar = FormOptions.checkBox_ShowInTaskBar.Checked;
 					// The spinner value is a percentage; for example, 80 becomes an opacity of
 					// 0.8.
-					Common.MyOps.SourceNavigator_OpacityValue = (double)(double)(FormOptions.numericUpDown_OpacityValue.Value)/(double)100;					
+					Common.MyOps.SourceNavigator_OpacityValue = (double)FormOptions.numericUpDown_OpacityValue.Value/100;					
 					SkinRefresh();
 				}
 				FormOptions.Dispose();
@@ -1199,14 +1198,13 @@ namespace ElreDor
 		/// </summary>
 		private void SkinRefresh()
 		{
-			bool T = true;
 			// Skin, buttons state
 			bool Pushed = this.toolBarButton_STAYONTOP.Pushed;
 			if(Pushed==false)this.TopMost = false;
-			else if(Pushed==T)this.TopMost = true;
+			else if(Pushed)this.TopMost = true;
 			Pushed = this.toolBarButton_OPACITY.Pushed;
 			if(Pushed==false) this.Opacity = 1; 
-			else if(Pushed==T) this.Opacity = Common.MyOps.SourceNavigator_OpacityValue;
+			else if(Pushed) this.Opacity = Common.MyOps.SourceNavigator_OpacityValue;
 			this.ShowInTaskbar = Common.MyOps.SourceNavigator_ShowInTaskBar;
 		}
 
@@ -2029,13 +2027,9 @@ namespace ElreDor
 		}
 		private ElementOverloaded GetElementOverloaded(MemberAttributes ma)
 		{
-			ElementOverloaded	eo = ElementOverloaded.None;
 			if((int)MemberAttributes.Overloaded==((int)ma&(int)MemberAttributes.Overloaded))
-			{
-				eo = ElementOverloaded.Overloaded;
-				return eo;
-			}
-			else return eo;
+				return ElementOverloaded.Overloaded;
+			else return ElementOverloaded.None;
 		}
 		private int MyGetLineNumber(CodeObject co)
 		{
@@ -2154,8 +2148,6 @@ namespace ElreDor
 		/// </summary>
 		private void WinForm_SourceNavigator_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
 		{
-			bool T = true;
-
 			if(e.KeyCode==System.Windows.Forms.Keys.R && e.Control)
 			{
 				SkinRefresh();
@@ -2165,14 +2157,14 @@ namespace ElreDor
 			{
 				bool Pushed = this.toolBarButton_VIEW_EXTRACTION.Pushed;
 				if(Pushed==false){this.toolBarButton_VIEW_EXTRACTION.Pushed = true; WinForm_SourceNavigator.ViewLinesFromText = true;}
-				else if(Pushed==T){this.toolBarButton_VIEW_EXTRACTION.Pushed = false; WinForm_SourceNavigator.ViewLinesFromText = false;}
+				else if(Pushed){this.toolBarButton_VIEW_EXTRACTION.Pushed = false; WinForm_SourceNavigator.ViewLinesFromText = false;}
 				MyTreeRefresh();
 			}
 			else if(e.KeyCode==System.Windows.Forms.Keys.N && e.Control)
 			{
 				bool Pushed = this.toolBarButton_VIEW_NUM.Pushed;
 				if(Pushed==false){this.toolBarButton_VIEW_NUM.Pushed = true; WinForm_SourceNavigator.ViewLineNums = true;}
-				else if(Pushed==T){this.toolBarButton_VIEW_NUM.Pushed = false; WinForm_SourceNavigator.ViewLineNums = false;}
+				else if(Pushed){this.toolBarButton_VIEW_NUM.Pushed = false; WinForm_SourceNavigator.ViewLineNums = false;}
 				MyTreeRefresh();
 			}
 			else if(e.KeyCode==System.Windows.Forms.Keys.S && e.Control)
@@ -2182,36 +2174,36 @@ namespace ElreDor
 			else if(e.KeyCode==System.Windows.Forms.Keys.T && e.Control)
 			{
 				bool Pushed = this.toolBarButton_STAYONTOP.Pushed;
-				if(Pushed==false){this.toolBarButton_STAYONTOP.Pushed = true; this.TopMost = T;}
-				else if(Pushed==T){this.toolBarButton_STAYONTOP.Pushed = false; this.TopMost = false;}
+				if(Pushed==false){this.toolBarButton_STAYONTOP.Pushed = true; this.TopMost = true;}
+				else if(Pushed){this.toolBarButton_STAYONTOP.Pushed = false; this.TopMost = false;}
 				SkinRefresh();
 			}
 			else if(e.KeyCode==System.Windows.Forms.Keys.O && e.Control)
 			{
 				bool Pushed = this.toolBarButton_OPACITY.Pushed;
 				if(Pushed==false){this.toolBarButton_OPACITY.Pushed = true; this.Opacity = Common.MyOps.SourceNavigator_OpacityValue;}
-				else if(Pushed==T){this.toolBarButton_OPACITY.Pushed = false; this.Opacity = 1;}
+				else if(Pushed){this.toolBarButton_OPACITY.Pushed = false; this.Opacity = 1;}
 				SkinRefresh();
 			}
 			else if(e.KeyCode==System.Windows.Forms.Keys.D1 && e.Control)
 			{
 				bool Pushed = this.toolBarButton_SORT_ALPHA.Pushed;
 				if(Pushed==false){this.toolBarButton_SORT_ALPHA.Pushed = true; WinForm_SourceNavigator.SortAlpha = true;}
-				else if(Pushed==T){this.toolBarButton_SORT_ALPHA.Pushed = false; WinForm_SourceNavigator.SortAlpha = false;}
+				else if(Pushed){this.toolBarButton_SORT_ALPHA.Pushed = false; WinForm_SourceNavigator.SortAlpha = false;}
 				MyTreeRefresh();
 			}
 			else if(e.KeyCode==System.Windows.Forms.Keys.D2 && e.Control)
 			{
 				bool Pushed = this.toolBarButton_SORT_ACCESS.Pushed;
 				if(Pushed==false){this.toolBarButton_SORT_ACCESS.Pushed = true; WinForm_SourceNavigator.SortAccess = true;}
-				else if(Pushed==T){this.toolBarButton_SORT_ACCESS.Pushed = false; WinForm_SourceNavigator.SortAccess = false;}
+				else if(Pushed){this.toolBarButton_SORT_ACCESS.Pushed = false; WinForm_SourceNavigator.SortAccess = false;}
 				MyTreeRefresh();
 			}
 			else if(e.KeyCode==System.Windows.Forms.Keys.D3 && e.Control)
 			{
 				bool Pushed = this.toolBarButton_SORT_KIND.Pushed;
 				if(Pushed==false){this.toolBarButton_SORT_KIND.Pushed = true; WinForm_SourceNavigator.SortKind = true;}
-				else if(Pushed==T){this.toolBarButton_SORT_KIND.Pushed = false; WinForm_SourceNavigator.SortKind = false;}
+				else if(Pushed){this.toolBarButton_SORT_KIND.Pushed = false; WinForm_SourceNavigator.SortKind = false;}
 				MyTreeRefresh();
 			}
 			else if(e.KeyCode==System.Windows.Forms.Keys.Escape)
