@@ -1234,7 +1234,7 @@ namespace ElreDor
 		/// </summary>
 		private void InitImageIndex(CodeElement ce)
 		{
-			ce.ImageIndex = 0;
+			ce.ImageIndex = (int)ImageIndexes._Unknown;
 			switch(ce.Kind)
 			{
 				case ElementKind.Unit: ce.ImageIndex = (int)ImageIndexes._Unit; break;
